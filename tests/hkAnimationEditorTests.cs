@@ -95,6 +95,11 @@ namespace LanroRen.Tests
             return List(name).Items.Cast<string>().ToArray();
         }
 
+        private void MouseDown(int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Timeline, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
+
         [Fact]
         public void SelectingAClipShowsItsProperties()
         {
@@ -231,6 +236,35 @@ namespace LanroRen.Tests
             Assert.Equal("1.00", Rows()[1]);
             Assert.False(Timeline.UseIntegralTime);
             Assert.Equal(1.0f, Timeline.TimeMultiplier);
+        }
+
+        [Fact]
+        public void ClickingAMarkerSelectsItsNameAlone()
+        {
+            Send("SelectionChanged", MakeClip("clips/walk.hkx", 2.5f, null));
+            List("annoNameListBox").SelectedItem = "step";
+            Field<CheckBox>(m_editor, "showAllAnnosCheckBox").Checked = true;
+
+            MouseDown(Timeline.TimeToX(1.0f), 25);
+
+            Assert.Equal(new[] { "hit" }, List("annoNameListBox").SelectedItems.Cast<string>());
+            Assert.Equal(new[] { "1.00" }, Items("annoTimesListBox"));
+        }
+
+        [Fact]
+        public void TimesSpanTheWidthAndClicksOffMarkersDoNothing()
+        {
+            Send("SelectionChanged", MakeClip("clips/walk.hkx", 2.5f, null));
+            List("annoNameListBox").SelectedItem = "step";
+
+            Assert.Equal(0, Timeline.TimeToX(0.0f));
+            Assert.Equal(Timeline.ClientSize.Width / 2, Timeline.TimeToX(1.25f));
+            Assert.Equal(Timeline.ClientSize.Width, Timeline.TimeToX(2.5f));
+
+            MouseDown(Timeline.TimeToX(1.0f), 25);
+            MouseDown(Timeline.TimeToX(0.5f), 60);
+            Assert.Equal(new[] { "step" }, List("annoNameListBox").SelectedItems.Cast<string>());
+            Assert.Equal(new[] { "0.50", "1.50" }, Items("annoTimesListBox"));
         }
     }
 }
