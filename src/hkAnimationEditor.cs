@@ -497,9 +497,9 @@ namespace LanroRen
         }
 
         /// <summary>
-        /// The first ScrubberLocationChanged message only creates the bar at time 0 and ignores its
-        /// parm1. From the next message on, the bar follows the playback position. The base class
-        /// gets every message, and the method always returns null.
+        /// The first ScrubberLocationChanged message creates the bar at the time in its parm1. From
+        /// the next message on, the bar follows the playback position. The base class gets every
+        /// message, and the method always returns null.
         /// </summary>
         public override object OnMessage(object sender, string message, object parm1, object parm2, object parm3)
         {
@@ -508,9 +508,9 @@ namespace LanroRen
                 if (m_VerticalTimeBar == null)
                 {
                     // The bar's range is set from 0 to 100000, so any playback time up to that
-                    // bound fits.
+                    // bound fits. parm1 must be a boxed float, or the unboxing cast throws.
                     m_VerticalTimeBar = hkEventTimeline.HookupImmovableWidgetMarker(hkClipTimeline.WidgetDrawType.Image,
-                        null, new Rectangle(0, 0, 3, 60), "Current Time", 0.0f);
+                        null, new Rectangle(0, 0, 3, 60), "Current Time", (float)parm1);
 
                     m_VerticalTimeBar.realMax = 100000.0f;
                     m_VerticalTimeBar.realMin = 0.0f;

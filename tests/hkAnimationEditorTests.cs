@@ -206,15 +206,15 @@ namespace LanroRen.Tests
             Send("SelectionChanged", MakeClip("clips/walk.hkx", 2.5f, null));
 
             Send("ScrubberLocationChanged", 1.25f);
-            Assert.Equal(0.0f, Widgets(hkClipTimeline.WidgetDrawType.Image).Single().Value);
-            Send("ScrubberLocationChanged", 1.25f);
-            Assert.Equal("Current Time", Widgets(hkClipTimeline.WidgetDrawType.Image).Single().constPropName);
             Assert.Equal(1.25f, Widgets(hkClipTimeline.WidgetDrawType.Image).Single().Value);
+            Send("ScrubberLocationChanged", 2.0f);
+            Assert.Equal("Current Time", Widgets(hkClipTimeline.WidgetDrawType.Image).Single().constPropName);
+            Assert.Equal(2.0f, Widgets(hkClipTimeline.WidgetDrawType.Image).Single().Value);
 
             Send("SelectionChanged", MakeClip("clips/run.hkx", 1.0f, null));
             Assert.Empty(Widgets(hkClipTimeline.WidgetDrawType.Image));
             Send("ScrubberLocationChanged", 0.75f);
-            Assert.Equal(0.0f, Widgets(hkClipTimeline.WidgetDrawType.Image).Single().Value);
+            Assert.Equal(0.75f, Widgets(hkClipTimeline.WidgetDrawType.Image).Single().Value);
         }
 
         [Fact]
