@@ -349,15 +349,15 @@ namespace LanroRen
             row[1] = "Error";
             // A lookup result that is not an hkaAnimationContainer gives null here and leaves the
             // row at "Error".
-            hkaAnimationContainer animation = hkDataStore.AnimationContainers[anim.FullFileName] as hkaAnimationContainer;
+            hkaAnimationContainer container = hkDataStore.AnimationContainers[anim.FullFileName] as hkaAnimationContainer;
             hkaAnimationBinding binding = null;
-            if (animation != null)
+            if (container != null)
             {
                 // A binding is read only when the container has one, and then at the clip's
                 // AnimationBindingIdx.
-                if (animation.m_bindings.Count > 0)
+                if (container.m_bindings.Count > 0)
                 {
-                    binding = animation.m_bindings[anim.AnimationBindingIdx];
+                    binding = container.m_bindings[anim.AnimationBindingIdx];
                 }
             }
             if (binding != null)
