@@ -547,7 +547,7 @@ namespace LanroRen
             if (currentDisplayUnits == "Frames")
             {
                 hkEventTimeline.UseIntegralTime = true;
-                hkEventTimeline.TimeMultiplier = (float)framesPerSecond;
+                hkEventTimeline.TimeMultiplier = framesPerSecond;
             }
 
             else
