@@ -508,7 +508,7 @@ namespace LanroRen
                 if (m_VerticalTimeBar == null)
                 {
                     // The bar's range is set from 0 to 100000, so any playback time up to that
-                    // bound fits. parm1 must be a boxed float, or the unboxing cast throws.
+                    // bound fits.
                     m_VerticalTimeBar = hkEventTimeline.HookupImmovableWidgetMarker(hkClipTimeline.WidgetDrawType.Image,
                         null, new Rectangle(0, 0, 3, 60), "Current Time", (float)parm1);
 
